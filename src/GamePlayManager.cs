@@ -388,7 +388,7 @@ public class GamePlayManager : MonoBehaviour {
 
 	public void LevelComplete(){
 		listener.enabled = false;
-		Analytics.LogLevelComplete (GameConstants.activeLevel-1);
+		Analytics.LogLevelComplete (GameConstants.activeLevel);
 		levelCompletePanel.SetActive(true);
 		GameConstants.isLevelComplete = true;
 		nextLevel ();
