@@ -58,7 +58,11 @@ namespace UnityEngine {
 		static Dictionary<string, int> prefs = System.IO.File.Exists(Path) ? System.IO.File.ReadAllLines(Path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1])) : new();
 		public static void SetInt(string key, int value) => prefs[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => prefs.GetValueOrDefault(key, defaultValue);
-		public static void Save() { System.IO.File.WriteAllLines(Path, prefs.Select(p => p.Key + "=" + p.Value)); Console.WriteLine("prefs saved"); }
+		public static void Save() {
+			var lines = prefs.Select(p => p.Key + "=" + p.Value).ToArray();
+			System.IO.File.WriteAllLines(Path, lines);
+			Console.WriteLine("prefs saved: " + string.Join(", ", lines));
+		}
 	}
 
 	public static class Application {

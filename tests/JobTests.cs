@@ -213,9 +213,7 @@ public class JobTests {
 
 	[Fact]
 	public void PlayTimeOnQuit() {
-		var printed = Play(1, "wait 270", "quit");
-		Assert.Contains("MinutesPlayed:GreaterThanFour", printed);
-		Assert.EndsWith("prefs saved\n", printed);
+		Assert.Matches("MinutesPlayed:GreaterThanFour .*\nprefs saved", Play(1, "wait 270", "quit"));
 		Assert.Contains("MinutesPlayed:GreaterThanOne", Play(1, "wait 90", "pauseGame", "wait 270", "quit"));
 	}
 
