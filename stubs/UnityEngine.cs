@@ -8,7 +8,7 @@ using System.Reflection;
 namespace UnityEngine {
 	public class Object {
 		public string name;
-		public static T FindObjectOfType<T>() => GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+		public static T FindObjectOfType<T>() => GameObject.Components().OfType<T>().FirstOrDefault();
 	}
 
 	public class Sprite : Object { }
@@ -44,6 +44,7 @@ namespace UnityEngine {
 		public void SetActive(bool value) { if (value != activeSelf) Console.WriteLine(name + (value ? " shown" : " hidden")); activeSelf = value; }
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 		public T AddComponent<T>() where T : Component, new() { var c = new T { gameObject = this }; components.Add(c); return c; }
+		public static IEnumerable<Component> Components() => all.Where(g => g.activeSelf).SelectMany(g => g.components);
 		public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => g.activeSelf && g.tag == tag);
 	}
 
@@ -79,7 +80,7 @@ namespace UnityEngine {
 		public static List<(float at, MonoBehaviour target, string method)> invokes = new();
 
 		public static void Send(string message) {
-			foreach (var b in GameObject.all.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList())
+			foreach (var b in GameObject.Components().OfType<MonoBehaviour>().Where(b => b.enabled).ToList())
 				Call(b, message);
 		}
 
