@@ -129,20 +129,20 @@ public class GamePlayManager : MonoBehaviour {
 	public void logGameTime() {
 		// Time.time counts from app start, not from this level, and stops while timeScale is 0;
 		// e.g. 270 s gives 4.5 and logs GreaterThanFour.
-		float temp = Time.time / 60;
-		print ("min: " + temp);
-		if (temp > 5f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanFive", temp);
-		} else if (temp > 4f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanFour", temp);
-		} else if (temp > 3f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanThree", temp);
-		} else if (temp > 2f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanTwo", temp);
-		} else if (temp > 1f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanOne", temp);
-		} else if (temp > 0f) {
-			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanZero", temp);
+		float minutes = Time.time / 60;
+		print ("min: " + minutes);
+		if (minutes > 5f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanFive", minutes);
+		} else if (minutes > 4f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanFour", minutes);
+		} else if (minutes > 3f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanThree", minutes);
+		} else if (minutes > 2f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanTwo", minutes);
+		} else if (minutes > 1f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanOne", minutes);
+		} else if (minutes > 0f) {
+			Analytics.LogEvent ("GamePlay", "MinutesPlayed:GreaterThanZero", minutes);
 		}
 
 	}
